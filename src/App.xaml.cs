@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace WebInstaller;
+
+public partial class App : Application
+{
+}
