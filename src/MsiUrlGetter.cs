@@ -7,7 +7,7 @@ namespace WebInstaller
     {
         public static string GetMsiUrl(string url)
         {
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             // Blocks the calling thread on both awaits via .Result; network or HTTP failures
             // surface here as AggregateException and are not caught, unlike parse failures below.
             string jsonObjectText = client.GetAsync(url).Result.Content.ReadAsStringAsync().Result;

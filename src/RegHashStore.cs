@@ -17,7 +17,7 @@ namespace WebInstaller
             {
                 return;
             }
-            RegistryKey key = Registry.CurrentUser.CreateSubKey(regPath);
+            using RegistryKey key = Registry.CurrentUser.CreateSubKey(regPath);
             key?.SetValue(keyName, value, RegistryValueKind.String);
         }
 

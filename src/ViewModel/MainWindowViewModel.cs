@@ -59,6 +59,15 @@ internal class MainWindowViewModel : INotifyPropertyChanged
 
         client.DownloadFileCompleted += (s, e) =>
         {
+            if (e.Error != null || e.Cancelled)
+            {
+                MessageBox.Show("ClearVPN installation error occured.\nDownload latest version or try again later.",
+                "ClearVPN Installation Error",
+                MessageBoxButton.OK,
+                MessageBoxImage.Warning);
+                Process.GetCurrentProcess().Kill();
+                return;
+            }
             InitInstall(msiPath);
         };
     }
