@@ -27,8 +27,8 @@ namespace WebInstaller
 
         public static bool Install(string msiPath)
         {
-            IntPtr intPtr = IntPtr.Zero;
-            MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_NONE, ref intPtr);
+            IntPtr windowHandle = IntPtr.Zero;
+            MsiSetInternalUI(INSTALLUILEVEL.INSTALLUILEVEL_NONE, ref windowHandle);
             var result = MsiInstallProduct(msiPath, string.Empty);
             return result == 0;
         }
