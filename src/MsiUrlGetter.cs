@@ -1,5 +1,7 @@
 using System.Net.Http;
 using System;
+using System.Collections.Generic;
+using System.Web.Script.Serialization;
 
 namespace WebInstaller
 {
@@ -11,13 +13,12 @@ namespace WebInstaller
             // Blocks the calling thread on both awaits via .Result; network or HTTP failures
             // surface here as AggregateException and are not caught, unlike parse failures below.
             string jsonObjectText = client.GetAsync(url).Result.Content.ReadAsStringAsync().Result;
-            string downloadUrl = DeserializeJsonObject(jsonObjectText);
-            return downloadUrl;
+            return DeserializeJsonObject(jsonObjectText);
         }
 
         private static string DeserializeJsonObject(string jsonString)
         {
-            System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+            JavaScriptSerializer serializer = new JavaScriptSerializer();
             try
             {
                 // JavaScriptSerializer yields a Dictionary<string, object> only for a top-level
@@ -25,7 +26,7 @@ namespace WebInstaller
                 object deserializedObject = serializer.DeserializeObject(jsonString);
                 if (deserializedObject != null)
                 {
-                    var dictionary = deserializedObject as System.Collections.Generic.Dictionary<string, object>;
+                    var dictionary = deserializedObject as Dictionary<string, object>;
                     if (dictionary != null && dictionary.ContainsKey("download_url"))
                     {
                         // A non-string download_url, such as a number or null, is treated as
