@@ -19,7 +19,7 @@ public partial class MainWindow : Window
         {
             MessageBox.Show("To rum ClearVPN you need to have Windows 10 x64 1809 or later",
                 "ClearVPN installation stopped", MessageBoxButton.OK, MessageBoxImage.Warning);
-            System.Windows.Application.Current.Shutdown();
+            Application.Current.Shutdown();
             return;
         }
         MainWindowViewModel dataModel = new MainWindowViewModel();

@@ -76,14 +76,14 @@ internal class MainWindowViewModel : INotifyPropertyChanged
     {
         VisibleProgress = true;
         IsIndefinite = true;
-        StatusText = $"Installing...";
+        StatusText = "Installing...";
 
         Task.Run(() =>
         {
             bool complete = MsiInstaller.Install(path);
             if (complete)
             {
-                StatusText = $"Installed";
+                StatusText = "Installed";
                 Process.Start("clearvpn://");
             }
             else
@@ -101,11 +101,10 @@ internal class MainWindowViewModel : INotifyPropertyChanged
 
     public void InitDownload()
     {
-        var url = this.downloadUrl;
-        if (!string.IsNullOrEmpty(url))
+        if (!string.IsNullOrEmpty(downloadUrl))
         {
             VisibleProgress = true;
-            client.DownloadFileAsync(new Uri(url), msiPath);
+            client.DownloadFileAsync(new Uri(downloadUrl), msiPath);
         }
         else
         {
